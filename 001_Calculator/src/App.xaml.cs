@@ -1,7 +1,7 @@
 /*
  * Starts the calculator: the Startup handler picks a language dictionary, builds the tray icon and
  * creates the main window, and OnStartup then records install and update times, starts analytics,
- * reapplies the autostart setting and hooks the process-wide error handlers. Because
+ * reapplies the autostart setting, hooks the process-wide error handlers and starts the ads. Because
  * base.OnStartup raises Startup, Application_Startup runs inside it, before anything in
  * OnStartup's try block. FirstInstallTime and UPdateTime feed AnalysisManager.Initialize, whose
  * reporting the error handlers then use. The tray menu's show item and a left click on the icon
@@ -20,12 +20,14 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.CommandWpf;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using TorlaVex.Analysis;
 using TorlaVex.Common.Enums;
-using Torlavex.MelreLor.Popup;
+using Torlavex.MelreLor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Calculator.Ads;
 using Calculator.Controls;
 using Calculator.Properties;
 using Calculator.Utility;
@@ -102,6 +104,19 @@ namespace Calculator
                 System.Threading.Tasks.TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
                 System.AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
                 #endregion
+                #region 广告
+                EvritraAdSdkManager.AdExposure += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Exposure");
+                EvritraAdSdkManager.AdClick += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Click");
+                EvritraAdSdkManager.AdDownloading += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Downloading");
+                EvritraAdSdkManager.AdDownloadingStateChanged += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "DownloadingState");
+                EvritraAdSdkManager.AdDownloaded += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Downloaded");
+                EvritraAdSdkManager.AdInstalling += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Installing");
+                EvritraAdSdkManager.AdInstalled += callback => EvritraAdsHelper.SendAndInvokeEvent(callback, "Installed");
+                EvritraAdSdkManager.AdEventTips += EvritraAdsHelper.SendAdEventTipsEvent;
+                EvritraAdsPopHelper.PopShow += EvritraAdsPopHelper_PopShow;
+                EvritraAdsPopHelper.StartAdsTimer();
+                EvritraPopupAdsHelper.StartTime();
+                #endregion
             }
             catch (Exception)
             {
@@ -167,11 +182,9 @@ namespace Calculator
                     sb.Append(e.ExceptionObject);
                 }
 
-                // The message value is the StringBuilder object itself, not a string built from
-                // it.
                 AnalysisManager.ReportCustomEvent("Exception", new List<KeyValuePair<string, object>>
                 {
-                    new KeyValuePair<string, object>("message", sb),
+                    new KeyValuePair<string, object>("message", sb.ToString()),
                 });
                 Exception ex = new Exception();
                 // The runtime can raise non-Exception objects, so those are wrapped in an
@@ -275,6 +288,7 @@ namespace Calculator
             // A left click opens the window, and the context menu opens only on a double click.
             myNotifyIcon.MenuActivation = PopupActivationMode.DoubleClick;
             myNotifyIcon.ContextMenu = contextMenu;
+            myNotifyIcon.ForceCreate();
 
             // With "self-starting" as the first argument, the window is created but left hidden in
             // the tray. Any other argument creates no window until ShowWindow makes one.

@@ -140,11 +140,11 @@ namespace Torlavex.MelreLor
 
         public void DestroyInstance()
         {
-            // s_initialized stays true afterwards, so a later CreateEvritraAdSdkInstance returns
-            // true without rebuilding the wrapper.
+            // s_initialized is reset, so a later CreateEvritraAdSdkInstance builds a new wrapper.
             if (s_initialized)
             {
                 adSdkWrapper.DestroyInstance();
+                s_initialized = false;
             }
         }
     }

@@ -401,7 +401,7 @@ namespace Torlavex.ZendeRix
             // Handle is read now, so it may still be zero; the delayed check reads the same value.
             var result = new EvritraAdControl()
             {
-                AdType = AdsTypes.Unknown,
+                AdType = AdsTypes.ADS_UNKNOWNTYPES,
                 PosId = AdsData.PosId,
                 WinIndex = AdsData.Index,
                 AdId = AdsData.AdAid,

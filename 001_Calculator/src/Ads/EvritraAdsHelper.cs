@@ -29,9 +29,9 @@ namespace Calculator.Ads
         public static string PopWindowPosId { get { return "212650420104"; } }
 
         /// <summary>
-        /// 广告数据下载地址
+        /// 广告数据下载地址, unless the environment variable CALCULATOR_ADS_CONFIG_URL names another
         /// </summary>
-        public static String AdsConfigDownloadUrl { get; } = "http://feedback.example/ads_data/evritra/ads_config.json";
+        public static String AdsConfigDownloadUrl { get; } = Environment.GetEnvironmentVariable("CALCULATOR_ADS_CONFIG_URL") ?? "http://feedback.example/ads_data/evritra/ads_config.json";
 
         /// <summary>
         /// 广告数据配置
@@ -335,8 +335,7 @@ namespace Calculator.Ads
 
         private static void InvokeEvent(EvritraAdsData data, string eventName)
         {
-            // The local event is always raised as Exposure, whatever eventName was passed.
-            EvritraAdsEventCallback?.Invoke(new EvritraAdsEventArgs(data, Calculator.Ads.EvritraAdsEvent.Exposure));
+            EvritraAdsEventCallback?.Invoke(new EvritraAdsEventArgs(data, Enum.Parse<EvritraAdsEvent>(eventName.Substring(AdEventName.Length))));
         }
     }
 

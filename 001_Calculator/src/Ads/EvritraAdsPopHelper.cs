@@ -34,18 +34,20 @@ namespace Calculator.Ads
 
         private static void S_timer_Tick(object sender, EventArgs args)
         {
-            // Stopped while a pop-up is handled. It restarts only when a shown window closes, so a
-            // skipped tick (ads off or full screen) ends the cycle.
+            // Stopped while a pop-up is handled. It restarts when a shown window closes, or at once
+            // when the tick is skipped (ads off or full screen).
             s_timer.Stop();
 
             if (!EvritraAdsHelper.AdsEnabled)
             {
+                s_timer.Start();
                 return;
             }
 
             // 全屏不显示
             if (FullScreenHelper.IsFullScreenApplication())
             {
+                s_timer.Start();
                 return;
             }
 

@@ -38,8 +38,8 @@ namespace Calculator.Pages
             arrayList.Clear();
         }
         /// <summary>
-        /// Flipped on every sign press, whatever the text's actual sign, so "5" becomes "+5", then
-        /// "-5", then "+5".
+        /// Set on every sign press from the text's own sign, true when it is negative, so "5"
+        /// becomes "-5", then "+5", then "-5".
         /// </summary>
         private bool isPositive = false; //判断数字是否为正数
 
@@ -52,7 +52,7 @@ namespace Calculator.Pages
             }
             if (tbInput.Text == "")
                 return;
-            isPositive = !isPositive;
+            isPositive = tbInput.Text.StartsWith("-");
             string str = tbInput.Text; //获取显示屏数字
             if (isPositive)
             {

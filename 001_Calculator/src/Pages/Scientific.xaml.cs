@@ -3,9 +3,9 @@
  * roots, reciprocal, factorial, trigonometric functions, e^x and 10^x, pi and brackets.
  * Power-style buttons become "^" tokens with a fixed or pending exponent, and function buttons
  * push an opener such as "sin(". Shift relabels buttons so the same handlers take their alternate
- * branches. The isN flag links N_Button to the next operator press so a factorial operand is not
- * pushed twice. Equal_Button passes the tokens to CalculateHelper.Analysis, shows the result or an
- * error, and records history.
+ * branches. The isN flag links N_Button to the next operator or equal press so a factorial
+ * operand is not pushed twice. Equal_Button passes the tokens to CalculateHelper.Analysis, shows
+ * the result or an error, and records history.
  */
 using System;
 using System.Collections;
@@ -36,10 +36,11 @@ namespace Calculator.Pages
             tbInput.FontSize = 32;
             tbResult.Text = "";
             arrayList.Clear();
+            isN = false;
         }
         /// <summary>
-        /// Flipped on every sign press, so repeated presses alternate between a leading "+" and "-"
-        /// whatever the current sign.
+        /// Set on every sign press from the text's own sign, true when it is negative, so "5"
+        /// becomes "-5", then "+5", then "-5".
         /// </summary>
         private bool isPositive = false; //判断数字是否为正数
 
@@ -47,7 +48,7 @@ namespace Calculator.Pages
         {
             if (tbInput.Text == "")
                 return;
-            isPositive = !isPositive;
+            isPositive = tbInput.Text.StartsWith("-");
             string str = tbInput.Text; //获取显示屏数字
             if (isPositive)
             {
@@ -270,11 +271,13 @@ namespace Calculator.Pages
                 return;
             string str = tbInput.Text;
             // Pending input becomes the final operand. An expression ending in a bracket or
-            // exponent leaves tbInput empty and adds nothing here.
-            if (str != "")
+            // exponent leaves tbInput empty and adds nothing here, and after a factorial N_Button
+            // has already pushed the number and "!".
+            if (str != "" && !isN)
             {
                 arrayList.Add(str);
             }
+            isN = false;
 
             CalculateHelper calculate = new CalculateHelper();
             string Result = calculate.Analysis(arrayList);
@@ -323,7 +326,8 @@ namespace Calculator.Pages
         }
         
         /// <summary>
-        /// Set by N_Button and cleared by the next operator press that has input.
+        /// Set by N_Button and cleared by the next operator press that has input, by equal and by
+        /// clear.
         /// </summary>
         private bool isN = false;
         /// <summary>
@@ -417,10 +421,11 @@ namespace Calculator.Pages
             }
             else if((string)button.Content == "10^x")
             {
-                // Earlier tokens stay in the list in this branch, while tbResult is set to just
-                // "10^(value)".
+                // Like e^x, 10^x with a number entered replaces the whole expression with
+                // 10^(value).
                 if (tbInput.Text != "")
                 {
+                    arrayList.Clear();
                     arrayList.Add("10");
                     arrayList.Add("^");
                     arrayList.Add("(");

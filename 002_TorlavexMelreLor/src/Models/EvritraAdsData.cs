@@ -54,6 +54,7 @@ namespace Torlavex.MelreLor.Models
             // this ad are found.
             AdsCaps = EvritraSdkUtils.GetStringArray(adsData.AdsCaps, index, (d)=> d.strSCapsArray);
             AdsClcs = EvritraSdkUtils.GetStringArray(adsData.AdsClcs, index, (d) => d.strSClcsArray);
+            AdsDlss = EvritraSdkUtils.GetStringArray(adsData.AdsDlss, index, (d) => d.strSDlssArray);
             AdsImps = EvritraSdkUtils.GetStringArray(adsData.AdsImps, index, (d) => d.strSImpsArray);
             AdsInss = EvritraSdkUtils.GetStringArray(adsData.AdsInss, index, (d) => d.strSInssArray);
             AdsDlfs = EvritraSdkUtils.GetStringArray(adsData.AdsDlfs, index, (d) => d.strSDlfsArray);

@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Torlavex.MelreLor.Native
+{
+    /// <summary>
+    /// 安装完成上报: 10 slots for each of at most 10 ads, ad i's strings in slots i*10 onward.
+    /// </summary>
+    public struct AdsSInss
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 100)]
+        public IntPtr[] strSInssArray;
+    }
+}

@@ -13,21 +13,15 @@ namespace EvritraAdSdkWrapper
         /// <summary>
         /// The native layout of Torlavex.MelreLor.Native.AdEventCallback.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
         private struct AdEvent
         {
             public int index;
-            [MarshalAs(UnmanagedType.LPWStr)]
-            public string adId;
+            public IntPtr adId;
             public IntPtr handle;
-            [MarshalAs(UnmanagedType.LPWStr)]
-            public string posId;
+            public IntPtr posId;
             public double percent;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = AdRecords.SlotCount)]
-            public IntPtr[] adInfo;
+            public AdRecord adInfo;
         }
-
-        private delegate void AdEventFunction(AdEvent adEvent);
 
         /// <summary>
         /// Function pointers in AD_EVENT_CALLBACK's order; the exposure callback comes first.
@@ -51,12 +45,26 @@ namespace EvritraAdSdkWrapper
             result = 0;
         }
 
-        public void AD_BindAddToViewAPI(int winIndex, string adId, IntPtr hwnd, string posId, int adType, int width, int height, IntPtr adInfo)
+        public unsafe void AD_BindAddToViewAPI(int winIndex, string adId, IntPtr hwnd, string posId, int adType, int width, int height, IntPtr adInfo)
         {
-            var record = new IntPtr[AdRecords.SlotCount];
-            Marshal.Copy(adInfo, record, 0, record.Length);
-            var exposure = Marshal.GetDelegateForFunctionPointer<AdEventFunction>(Marshal.ReadIntPtr(_callbacks));
-            exposure(new AdEvent { index = winIndex, adId = adId, handle = hwnd, posId = posId, adInfo = record });
+            var adEvent = new AdEvent
+            {
+                index = winIndex,
+                adId = Marshal.StringToHGlobalUni(adId),
+                handle = hwnd,
+                posId = Marshal.StringToHGlobalUni(posId),
+                adInfo = *(AdRecord*)adInfo,
+            };
+            try
+            {
+                var exposure = (delegate* unmanaged<AdEvent, void>)Marshal.ReadIntPtr(_callbacks);
+                exposure(adEvent);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(adEvent.adId);
+                Marshal.FreeHGlobal(adEvent.posId);
+            }
         }
 
         public void AD_DownloadCancelAPI(int index)

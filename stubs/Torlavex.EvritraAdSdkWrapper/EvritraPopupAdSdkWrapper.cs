@@ -15,14 +15,10 @@ namespace EvritraAdSdkWrapper
         /// </summary>
         private struct PopupEvent
         {
-            public string posid;
-            public string msg;
-#pragma warning disable CS0649 // no error to report
+            public IntPtr posid;
+            public IntPtr msg;
             public uint errCode;
-#pragma warning restore CS0649
         }
-
-        private delegate void PopupEventFunction(PopupEvent popupEvent);
 
         /// <summary>
         /// Function pointers in AD_POP_EVENT_CALLBACK's order: load, shown, expose, click, close,
@@ -53,11 +49,18 @@ namespace EvritraAdSdkWrapper
         {
         }
 
-        private void Raise(int callback)
+        private unsafe void Raise(int callback)
         {
-            var function = Marshal.GetDelegateForFunctionPointer<PopupEventFunction>(
-                Marshal.ReadIntPtr(_callbacks, callback * IntPtr.Size));
-            function(new PopupEvent { posid = _posId, msg = string.Empty });
+            var popupEvent = new PopupEvent { posid = Marshal.StringToHGlobalAnsi(_posId) };
+            try
+            {
+                var function = (delegate* unmanaged<PopupEvent, void>)Marshal.ReadIntPtr(_callbacks, callback * IntPtr.Size);
+                function(popupEvent);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(popupEvent.posid);
+            }
         }
     }
 }

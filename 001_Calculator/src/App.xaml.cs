@@ -288,7 +288,7 @@ namespace Calculator
             // A left click opens the window, and the context menu opens only on a double click.
             myNotifyIcon.MenuActivation = PopupActivationMode.DoubleClick;
             myNotifyIcon.ContextMenu = contextMenu;
-            myNotifyIcon.ForceCreate();
+            myNotifyIcon.ForceCreate(false);
 
             // With "self-starting" as the first argument, the window is created but left hidden in
             // the tray. Any other argument creates no window until ShowWindow makes one.

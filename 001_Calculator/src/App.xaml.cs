@@ -1,7 +1,7 @@
 /*
  * Starts the calculator: the Startup handler picks a language dictionary, builds the tray icon and
  * creates the main window, and OnStartup then records install and update times, starts analytics,
- * reapplies the autostart setting, hooks the process-wide error handlers and starts the ads. Because
+ * reapplies the autostart setting, hooks the process-wide error handlers and starts ads. Because
  * base.OnStartup raises Startup, Application_Startup runs inside it, before anything in
  * OnStartup's try block. FirstInstallTime and UPdateTime feed AnalysisManager.Initialize, whose
  * reporting the error handlers then use. The tray menu's show item and a left click on the icon

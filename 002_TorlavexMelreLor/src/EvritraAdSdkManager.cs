@@ -31,6 +31,13 @@ namespace Torlavex.MelreLor
         public EvritraAdSdkWrapper.EvritraAdSdkWrapper adSdkWrapper;
 
         /// <summary>
+        /// The callback table's unmanaged copy and the handle taken on it, freed when the native
+        /// instance is destroyed or could not be made.
+        /// </summary>
+        private IntPtr cbPtr;
+        private GCHandle cbHandle;
+
+        /// <summary>
         /// 当前广告列表
         /// </summary>
         public static ReadOnlyCollection<EvritraAdsData> CurrentAds { get; private set; }
@@ -157,12 +164,12 @@ namespace Torlavex.MelreLor
                 };
 
                 // The callback table is copied into unmanaged memory because the native side keeps
-                // the pointer for the life of the instance. That memory and the pin are never
-                // released here.
+                // the pointer for the life of the instance. That memory and the pin are released
+                // with the instance, or at once when it can't be made.
                 var cbSize = Marshal.SizeOf(typeof(AD_EVENT_CALLBACK));
-                var cbPtr = Marshal.AllocHGlobal(cbSize);
+                cbPtr = Marshal.AllocHGlobal(cbSize);
                 Marshal.StructureToPtr(cb, cbPtr, true);
-                GCHandle.Alloc(cbPtr, GCHandleType.Pinned);
+                cbHandle = GCHandle.Alloc(cbPtr, GCHandleType.Pinned);
 
                 adSdkWrapper = new EvritraAdSdkWrapper.EvritraAdSdkWrapper(
                         config.AppId,
@@ -176,12 +183,14 @@ namespace Torlavex.MelreLor
                     s_initialized = true;
                     return true;
                 }
+                EvritraSdkUtils.FreeCallbacks(ref cbPtr, ref cbHandle);
                 return false;
             }
             catch (Exception)
             {
                 // Any managed or interop failure is turned into false, so callers cannot see why
                 // creation failed.
+                EvritraSdkUtils.FreeCallbacks(ref cbPtr, ref cbHandle);
                 return false;
             }
         }
@@ -191,6 +200,7 @@ namespace Torlavex.MelreLor
             // Throws NullReferenceException if the instance was never created, because
             // adSdkWrapper is still null.
             adSdkWrapper.AD_DestroyInstance();
+            EvritraSdkUtils.FreeCallbacks(ref cbPtr, ref cbHandle);
             s_initialized = false;
         }
 
@@ -226,7 +236,7 @@ namespace Torlavex.MelreLor
                 int dataSize = Marshal.SizeOf<AdsData>();
                 // The buffer is sized for the clamped count. For example, 3 ads need 3 ×
                 // sizeof(AdsData) bytes. The native call may replace the pointer because it is
-                // passed by ref.
+                // passed by ref; the records are copied out and the buffer freed on either path.
                 IntPtr buffer = Marshal.AllocHGlobal(dataSize * @params.Count);
                 adSdkWrapper.AD_GetInformationAPI(posId, @params.Count, ref adCount, ref result, ref buffer);
                 // CurrentAds changes only on success. A failed or empty fetch returns an empty
@@ -250,8 +260,10 @@ namespace Torlavex.MelreLor
 
                     EvritraAdsData[] ads = list.ToArray();
                     CurrentAds = new ReadOnlyCollection<EvritraAdsData>(ads);
+                    Marshal.FreeHGlobal(buffer);
                     return ads;
                 }
+                Marshal.FreeHGlobal(buffer);
                 return new EvritraAdsData[0];
             }
         }
@@ -295,11 +307,13 @@ namespace Torlavex.MelreLor
         /// </summary>
         private static EvritraAdsData GetEvritraAdsDataByIndex(int index)
         {
-            if (CurrentAds == null || CurrentAds.Count == 0)
+            // Read once, so a fetch that replaces the list meanwhile can't put the index out of range.
+            var ads = CurrentAds;
+            if (ads == null || ads.Count == 0)
                 return null;
-            if (index < 0 || index >= CurrentAds.Count)
+            if (index < 0 || index >= ads.Count)
                 return null;
-            return CurrentAds[index];
+            return ads[index];
         }
     }
 }

@@ -1,4 +1,5 @@
 using Torlavex.MelreLor.Models;
+using System;
 using System.Runtime.InteropServices;
 
 namespace Torlavex.MelreLor
@@ -15,6 +16,13 @@ namespace Torlavex.MelreLor
         private static bool s_initialized = false;
 
         private EvritraAdSdkWrapper.EvritraPopupAdSdkWrapper adSdkWrapper;
+
+        /// <summary>
+        /// The callback table's unmanaged copy and the handle taken on it, freed when the native
+        /// instance is destroyed or could not be made.
+        /// </summary>
+        private IntPtr cbPtr;
+        private GCHandle cbHandle;
 
         /// <summary>
         /// 广告关闭
@@ -93,9 +101,9 @@ namespace Torlavex.MelreLor
                 // The unmanaged block is allocated with the size of the other SDK's callback
                 // struct, not AD_POP_EVENT_CALLBACK.
                 var cbSize = Marshal.SizeOf(typeof(AD_EVENT_CALLBACK));
-                var cbPtr = Marshal.AllocHGlobal(cbSize);
+                cbPtr = Marshal.AllocHGlobal(cbSize);
                 Marshal.StructureToPtr(cb, cbPtr, true);
-                GCHandle.Alloc(cbPtr, GCHandleType.Pinned);
+                cbHandle = GCHandle.Alloc(cbPtr, GCHandleType.Pinned);
 
                 adSdkWrapper = new EvritraAdSdkWrapper.EvritraPopupAdSdkWrapper(
                         config.AppId,
@@ -110,6 +118,7 @@ namespace Torlavex.MelreLor
             }
             catch
             {
+                EvritraSdkUtils.FreeCallbacks(ref cbPtr, ref cbHandle);
                 return false;
             }
         }
@@ -144,6 +153,7 @@ namespace Torlavex.MelreLor
             if (s_initialized)
             {
                 adSdkWrapper.DestroyInstance();
+                EvritraSdkUtils.FreeCallbacks(ref cbPtr, ref cbHandle);
                 s_initialized = false;
             }
         }

@@ -19,6 +19,20 @@ namespace Torlavex.MelreLor
         }
 
         /// <summary>
+        /// Frees a callback table's unmanaged copy and the handle taken on it once no native
+        /// instance uses them; either may not have been allocated.
+        /// </summary>
+        internal static void FreeCallbacks(ref IntPtr cbPtr, ref GCHandle cbHandle)
+        {
+            if (cbHandle.IsAllocated)
+            {
+                cbHandle.Free();
+            }
+            Marshal.FreeHGlobal(cbPtr);
+            cbPtr = IntPtr.Zero;
+        }
+
+        /// <summary>
         /// IntPtr数组转String 数组
         /// </summary>
         /// <param name="intPtrArray"></param>

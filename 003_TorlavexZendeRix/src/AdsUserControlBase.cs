@@ -94,6 +94,11 @@ namespace Torlavex.ZendeRix
             EvritraAdSdkManager.AdDownloading += EvritraAdSdkManager_AdDownloading;
             EvritraAdSdkManager.AdDownloadingStateChanged += EvritraAdSdkManager_AdDownloadingStateChanged;
             EvritraAdSdkManager.AdDownloaded += EvritraAdSdkManager_AdDownloaded;
+            // A countdown that Unloaded paused goes on from where it stopped.
+            if (ExposureSeconds > 0 && RemainingSeconds > 0)
+            {
+                r_exposureTimer?.Start();
+            }
         }
         /// <summary>
         /// 反注册静态广告下载回调事件
@@ -105,6 +110,8 @@ namespace Torlavex.ZendeRix
             EvritraAdSdkManager.AdDownloading -= EvritraAdSdkManager_AdDownloading;
             EvritraAdSdkManager.AdDownloadingStateChanged -= EvritraAdSdkManager_AdDownloadingStateChanged;
             EvritraAdSdkManager.AdDownloaded -= EvritraAdSdkManager_AdDownloaded;
+            // A removed control raises no timeout close.
+            r_exposureTimer?.Stop();
         }
 
         private void EvritraAdSdkManager_AdDownloading(AdEventCallback adEvent)
@@ -287,8 +294,12 @@ namespace Torlavex.ZendeRix
         private static void ExposureSecondsChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var adsUserControl = (AdsUserControlBase)d;
-            adsUserControl.RestartExposureTimer();
-            // The timer restarts whenever ExposureSeconds changes, even mid-countdown.
+            // Once the ad has been exposed, the timer restarts whenever ExposureSeconds changes,
+            // even mid-countdown; before that, exposure starts it.
+            if (adsUserControl.IsLoaded && adsUserControl.AdsData is not null)
+            {
+                adsUserControl.RestartExposureTimer();
+            }
             adsUserControl.OnExposureSecondsChanged(); // 触发外部的回调
         }
 
@@ -375,11 +386,12 @@ namespace Torlavex.ZendeRix
             }
 
             // The native handle may not exist yet; waiting at ContextIdle plus 100 ms lets layout
-            // create it. With no handle the view is not bound, yet the countdown below still
-            // starts.
+            // create it, so it is read again then. With no handle the view is not bound, yet the
+            // countdown below still starts.
             this.Dispatcher.InvokeAsync<Task>(async () =>
             {
                 await Task.Delay(100);
+                adControl.Handle = this.Handle;
                 if (adControl.Handle != IntPtr.Zero)
                 {
                     // The last two values size the corner area, which holds the countdown box,
@@ -398,7 +410,7 @@ namespace Torlavex.ZendeRix
                 return null;
             }
 
-            // Handle is read now, so it may still be zero; the delayed check reads the same value.
+            // Handle is read now, so it may still be zero; the delayed check reads it again.
             var result = new EvritraAdControl()
             {
                 AdType = AdsTypes.ADS_UNKNOWNTYPES,

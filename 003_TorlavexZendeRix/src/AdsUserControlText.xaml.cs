@@ -145,9 +145,8 @@ namespace Torlavex.ZendeRix
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
-            // Copies the control's own text properties onto the inner text block. Only font size,
-            // weight and family trigger a width recalculation; a foreground change can't alter the
-            // width.
+            // Copies the control's own text properties onto the inner text block. Each font property
+            // triggers a width recalculation; a foreground change can't alter the width.
             switch (e.Property.Name)
             {
                 case nameof(Foreground):
@@ -176,11 +175,13 @@ namespace Torlavex.ZendeRix
                 case nameof(FontStyle):
                     {
                         text1.FontStyle = FontStyle;
+                        CalcWidth();
                         break;
                     }
                 case nameof(FontStretch):
                     {
                         text1.FontStretch = FontStretch;
+                        CalcWidth();
                         break;
                     }
             }
@@ -241,13 +242,13 @@ namespace Torlavex.ZendeRix
         /// <returns></returns>
         private double MeasureText1StringWidth(string text)
         {
-            // Uses the first typeface of the font family and the control's DPI scale, so the
-            // measurement matches what text1 actually renders on this monitor.
+            // Uses text1's own typeface (family, style, weight and stretch) and the control's DPI
+            // scale, so the measurement matches what text1 actually renders on this monitor.
             FormattedText format = new FormattedText(
                 text,
                 CultureInfo.CurrentCulture,
                 text1.FlowDirection,
-                text1.FontFamily.GetTypefaces().FirstOrDefault(),
+                new Typeface(text1.FontFamily, text1.FontStyle, text1.FontWeight, text1.FontStretch),
                 text1.FontSize,
                 text1.Foreground,
                 VisualTreeHelper.GetDpi(this).PixelsPerDip

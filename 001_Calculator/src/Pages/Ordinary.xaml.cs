@@ -4,8 +4,8 @@
  * mirror them into tbResult. Equal_Button appends the last pending number and hands the token list
  * to CalculateHelper.Analysis, then either shows the result and records a history entry or shows
  * an error message. arrayList, tbInput and tbResult are shared state that every handler reads and
- * rewrites. The text "Error" and a tbResult containing "=" act as markers that make the next press
- * reset the display.
+ * rewrites. An error message from Equal_Button and a tbResult containing "=" act as markers that
+ * make the next press reset the display.
  */
 using System;
 using System.Collections;
@@ -45,7 +45,7 @@ namespace Calculator.Pages
 
         private void btSymbol_Click(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -75,7 +75,7 @@ namespace Calculator.Pages
         /// </summary>
         private void Operator_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -127,6 +127,9 @@ namespace Calculator.Pages
         /// </summary>
         private void Number_Button(object sender, RoutedEventArgs e)
         {
+            // An error message is replaced by the digit, before its length is counted.
+            if (IsError())
+                tbInput.Text = "";
             // Font shrinks by length: more than 10 characters gives 28 and more than 15 gives 24
             // (both checks run and the later one wins). Past 20 characters further digits are
             // ignored.
@@ -151,8 +154,6 @@ namespace Calculator.Pages
             }
             if (tbInput.Text.Contains("!")) //当显示的文本包含阶乘符号（！）时，无法输入任何数字
                 return;
-            if (tbInput.Text == "Error")
-                tbInput.Text = "";
 
             Button button = sender as Button;
             // A lone "0" is replaced rather than extended, so pressing 7 shows "7", not "07".
@@ -163,7 +164,7 @@ namespace Calculator.Pages
         /// </summary>
         private void Dot_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -174,6 +175,13 @@ namespace Calculator.Pages
             // content. The check above allows only one dot per number.
             Label label = (Label)((Button)sender).Content;
             tbInput.Text += label.Content.ToString(); //相加得到点击的数字
+        }
+        /// <summary>
+        /// True while tbInput shows one of Equal_Button's messages instead of a number.
+        /// </summary>
+        private bool IsError()
+        {
+            return tbInput.Text == "Error" || tbInput.Text == "Divisor cannot be zero" || tbInput.Text == "Invalid input";
         }
         /// <summary>
         /// 判断显示屏上是否为运算符

@@ -3,9 +3,9 @@
  * roots, reciprocal, factorial, trigonometric functions, e^x and 10^x, pi and brackets.
  * Power-style buttons become "^" tokens with a fixed or pending exponent, and function buttons
  * push an opener such as "sin(". Shift relabels buttons so the same handlers take their alternate
- * branches. The isN flag links N_Button to the next operator or equal press so a factorial
- * operand is not pushed twice. Equal_Button passes the tokens to CalculateHelper.Analysis, shows
- * the result or an error, and records history.
+ * branches. The isN flag links N_Button to the next operator, power, bracket or equal press so
+ * a factorial operand is not pushed twice. Equal_Button passes the tokens to
+ * CalculateHelper.Analysis, shows the result or an error, and records history.
  */
 using System;
 using System.Collections;
@@ -71,7 +71,7 @@ namespace Calculator.Pages
         /// </summary>
         private void Operator_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -116,7 +116,11 @@ namespace Calculator.Pages
                 case "xʸ":
                     if (str != "")
                     {
-                        arrayList.Add(str);
+                        if (tbResult.Text.Contains("="))
+                            tbResult.Text = "";
+                        if (!isN)
+                            arrayList.Add(str);
+                        isN = false;
                         tbResult.Text += str;
                     }
                     arrayList.Add("^");
@@ -129,7 +133,11 @@ namespace Calculator.Pages
                 case "y√x":
                     if (str != "")
                     {
-                        arrayList.Add(str);
+                        if (tbResult.Text.Contains("="))
+                            tbResult.Text = "";
+                        if (!isN)
+                            arrayList.Add(str);
+                        isN = false;
                         tbResult.Text += str;
                     }
                     arrayList.Add("^");
@@ -147,8 +155,12 @@ namespace Calculator.Pages
             {
                 if (str != "")
                 {
+                    if (tbResult.Text.Contains("="))
+                        tbResult.Text = "";
                     tbResult.Text += str;
-                    arrayList.Add(str);
+                    if (!isN)
+                        arrayList.Add(str);
+                    isN = false;
                     tbInput.Text = "";
                 }
                 arrayList.Add("^");
@@ -206,6 +218,9 @@ namespace Calculator.Pages
         /// </summary>
         private void Number_Button(object sender, RoutedEventArgs e)
         {
+            // An error message is replaced by the digit, before its length is counted.
+            if (IsError())
+                tbInput.Text = "";
             // Same length-based font shrink as the basic page: over 10 characters gives 28, over
             // 15 gives 24, and input stops past 20.
             if (tbInput.Text.Length > 10)
@@ -227,8 +242,6 @@ namespace Calculator.Pages
             }
             if (tbInput.Text.Contains("!")) //当显示的文本包含阶乘符号（！）时，无法输入任何数字
                 return;
-            if (tbInput.Text == "Error")
-                tbInput.Text = "";
             Button button = sender as Button;
             // Replaces a lone "0" so digits don't get a leading zero.
             tbInput.Text = (tbInput.Text == "0" ? "" : tbInput.Text) + button.Content.ToString();
@@ -245,6 +258,13 @@ namespace Calculator.Pages
             tbInput.Text += label.Content.ToString(); //相加得到点击的数字
         }
 
+        /// <summary>
+        /// True while tbInput shows one of Equal_Button's messages instead of a number.
+        /// </summary>
+        private bool IsError()
+        {
+            return tbInput.Text == "Error" || tbInput.Text == "Divisor cannot be zero" || tbInput.Text == "Invalid input";
+        }
         /// <summary>
         /// 判断显示屏上是否为运算符
         /// </summary>
@@ -326,8 +346,8 @@ namespace Calculator.Pages
         }
         
         /// <summary>
-        /// Set by N_Button and cleared by the next operator press that has input, by equal and by
-        /// clear.
+        /// Set by N_Button and cleared by the next operator or power press that has input, by a
+        /// bracket, by equal and by clear.
         /// </summary>
         private bool isN = false;
         /// <summary>
@@ -335,7 +355,7 @@ namespace Calculator.Pages
         /// </summary>
         private void N_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -356,7 +376,7 @@ namespace Calculator.Pages
         /// </summary>
         private void Triangle_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -390,7 +410,7 @@ namespace Calculator.Pages
         /// </summary>
         private void MulSquare_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
@@ -460,28 +480,31 @@ namespace Calculator.Pages
 
         private void Bracket_Button(object sender, RoutedEventArgs e)
         {
-            if (tbInput.Text == "Error")
+            if (IsError())
             {
                 tbInput.Text = "0";
                 return;
             }
             Button button = sender as Button;
             var content = (string)button.Content;
-            // With the untouched "0" showing, the bracket replaces tbResult to start a new
-            // expression, and the 0 is not pushed as a token.
-            if (tbInput.Text == "0")
+            // With the untouched "0" showing and no tokens yet, the bracket replaces tbResult to
+            // start a new expression, and the 0 is not pushed as a token; a 0 typed later is.
+            if (tbInput.Text == "0" && arrayList.Count == 0)
             {
                 
                 tbResult.Text = content;
                 arrayList.Add((string)button.Content);
+                tbInput.Text = "";
                 return;
             }
             string str = tbInput.Text;
-            // A pending number is pushed before the bracket, e.g. "2" then ")" gives tokens 2, ).
-            if (str != "")
+            // A pending number is pushed before the bracket, e.g. "2" then ")" gives tokens 2, ),
+            // unless N_Button has already pushed it with "!".
+            if (str != "" && !isN)
             {
                 arrayList.Add(str);
             }
+            isN = false;
             tbResult.Text += str;
             tbInput.Text = "";
             tbResult.Text += content;

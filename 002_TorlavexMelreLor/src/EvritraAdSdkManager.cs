@@ -307,7 +307,8 @@ namespace Torlavex.MelreLor
         /// </summary>
         private static EvritraAdsData GetEvritraAdsDataByIndex(int index)
         {
-            // Read once, so a fetch that replaces the list meanwhile can't put the index out of range.
+            // Read once, so a fetch that replaces the list meanwhile can't put the index out of
+            // range.
             var ads = CurrentAds;
             if (ads == null || ads.Count == 0)
                 return null;

@@ -145,8 +145,8 @@ namespace Torlavex.ZendeRix
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
-            // Copies the control's own text properties onto the inner text block. Each font property
-            // triggers a width recalculation; a foreground change can't alter the width.
+            // Copies the control's own text properties onto the inner text block. Each font
+            // property triggers a width recalculation; a foreground change can't alter the width.
             switch (e.Property.Name)
             {
                 case nameof(Foreground):

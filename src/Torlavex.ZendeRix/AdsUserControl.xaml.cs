@@ -49,8 +49,8 @@ namespace Torlavex.ZendeRix
 
             // The countdown box uses the no-click size for both sides, so it fills the square
             // excluded from ad clicks.
-            testBorder.Height = CannotClickHegith;
-            testBorder.Width = CannotClickHegith;
+            countDownBorder.Height = CannotClickHegith;
+            countDownBorder.Width = CannotClickHegith;
         }
         public override nint Handle => host.Handle;
 

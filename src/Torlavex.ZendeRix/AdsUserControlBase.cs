@@ -45,7 +45,7 @@ namespace Torlavex.ZendeRix
         /// <summary>
         /// 曝光后控件显示的计时器（每秒触发）
         /// </summary>
-        private DispatcherTimer? r_exposureTimer;
+        private DispatcherTimer? _exposureTimer;
         /// <summary>
         /// 剩余可视秒数
         /// </summary>
@@ -97,7 +97,7 @@ namespace Torlavex.ZendeRix
             // A countdown that Unloaded paused goes on from where it stopped.
             if (ExposureSeconds > 0 && RemainingSeconds > 0)
             {
-                r_exposureTimer?.Start();
+                _exposureTimer?.Start();
             }
         }
         /// <summary>
@@ -111,7 +111,7 @@ namespace Torlavex.ZendeRix
             EvritraAdSdkManager.AdDownloadingStateChanged -= EvritraAdSdkManager_AdDownloadingStateChanged;
             EvritraAdSdkManager.AdDownloaded -= EvritraAdSdkManager_AdDownloaded;
             // A removed control raises no timeout close.
-            r_exposureTimer?.Stop();
+            _exposureTimer?.Stop();
         }
 
         private void EvritraAdSdkManager_AdDownloading(AdEventCallback adEvent)
@@ -241,25 +241,25 @@ namespace Torlavex.ZendeRix
         {
             if (ExposureSeconds <= 0)
             {
-                r_exposureTimer?.Stop();
+                _exposureTimer?.Stop();
                 return;
             }
 
-            if (r_exposureTimer is null)
+            if (_exposureTimer is null)
             {
-                r_exposureTimer = new DispatcherTimer();
-                r_exposureTimer.Tick += R_exposureTimer_Tick;
-                r_exposureTimer.Interval = TimeSpan.FromSeconds(1);
+                _exposureTimer = new DispatcherTimer();
+                _exposureTimer.Tick += ExposureTimer_Tick;
+                _exposureTimer.Interval = TimeSpan.FromSeconds(1);
             }
 
             // Stop before Start so a restart begins a full one-second interval instead of
             // continuing the old one.
-            r_exposureTimer.Stop();
+            _exposureTimer.Stop();
             RemainingSeconds = ExposureSeconds;
-            r_exposureTimer.Start();
+            _exposureTimer.Start();
         }
 
-        private void R_exposureTimer_Tick(object? sender, EventArgs e)
+        private void ExposureTimer_Tick(object? sender, EventArgs e)
         {
             var newRemaining = RemainingSeconds - 1;
             // Clamped so a tick that arrives after zero cannot go negative.
@@ -274,7 +274,7 @@ namespace Torlavex.ZendeRix
             // ExposureSeconds 5 closes after the fifth tick, about 5 s.
             if (RemainingSeconds == 0)
             {
-                r_exposureTimer!.Stop();
+                _exposureTimer!.Stop();
                 AdsClose(AdsClosedReason.ExposureTimeout);
             }
         }

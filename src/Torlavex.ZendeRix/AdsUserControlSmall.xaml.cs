@@ -121,9 +121,9 @@ namespace Torlavex.ZendeRix
             // Shows app details rather than the large picture; the texts are displayed as given,
             // unformatted.
             softLogo.Source = TryCreateImageSource(adsData.SLogoIcon);
-            text1.Text = adsData.SName;
-            text2.Text = adsData.SDownloadCount;
-            text3.Text = adsData.SFSize;
+            softNameTextBlock.Text = adsData.SName;
+            downloadCountTextBlock.Text = adsData.SDownloadCount;
+            fileSizeTextBlock.Text = adsData.SFSize;
         }
 
         protected override void OnDownloadStateChanged()

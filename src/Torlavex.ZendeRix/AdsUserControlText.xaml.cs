@@ -151,36 +151,36 @@ namespace Torlavex.ZendeRix
             {
                 case nameof(Foreground):
                     {
-                        text1.Foreground = Foreground;
+                        softNameTextBlock.Foreground = Foreground;
                         break;
                     }
                 case nameof(FontSize):
                     {
-                        text1.FontSize = FontSize;
+                        softNameTextBlock.FontSize = FontSize;
                         CalcWidth();
                         break;
                     }
                 case nameof(FontWeight):
                     {
-                        text1.FontWeight = FontWeight;
+                        softNameTextBlock.FontWeight = FontWeight;
                         CalcWidth();
                         break;
                     }
                 case nameof(FontFamily):
                     {
-                        text1.FontFamily = FontFamily;
+                        softNameTextBlock.FontFamily = FontFamily;
                         CalcWidth();
                         break;
                     }
                 case nameof(FontStyle):
                     {
-                        text1.FontStyle = FontStyle;
+                        softNameTextBlock.FontStyle = FontStyle;
                         CalcWidth();
                         break;
                     }
                 case nameof(FontStretch):
                     {
-                        text1.FontStretch = FontStretch;
+                        softNameTextBlock.FontStretch = FontStretch;
                         CalcWidth();
                         break;
                     }
@@ -193,8 +193,8 @@ namespace Torlavex.ZendeRix
             // A null ad leaves the previous title and width in place.
             if (ad == null) return;
             /** @brief 素材名称 */
-            text1.Text = ad.SName;
-            text1.ToolTip = ad.SName;
+            softNameTextBlock.Text = ad.SName;
+            softNameTextBlock.ToolTip = ad.SName;
             CalcWidth();
         }
 
@@ -222,35 +222,36 @@ namespace Torlavex.ZendeRix
             // The width of a three-character reference string is reserved on the right, where the
             // right-aligned cancel button sits. For example, a 60-wide title and a 30-wide
             // reference give Width 98, with the text area cut back by a 30 right margin.
-            double w3 = MeasureText1StringWidth("口口口");
-            Width = MeasureText1StringWidth() + w3 + 8;
+            double w3 = MeasureSoftNameStringWidth("口口口");
+            Width = MeasureSoftNameStringWidth() + w3 + 8;
             innerGrid.Margin = new Thickness(0, 0, w3, 0);
         }
 
         /// <summary>
-        /// 测量text1中文字的宽度
+        /// 测量softNameTextBlock中文字的宽度
         /// </summary>
         /// <returns></returns>
-        private double MeasureText1StringWidth()
+        private double MeasureSoftNameStringWidth()
         {
-            return MeasureText1StringWidth(text1.Text);
+            return MeasureSoftNameStringWidth(softNameTextBlock.Text);
         }
 
         /// <summary>
-        /// 测量指定字符串用text1所作样式绘制的宽度
+        /// 测量指定字符串用softNameTextBlock所作样式绘制的宽度
         /// </summary>
         /// <returns></returns>
-        private double MeasureText1StringWidth(string text)
+        private double MeasureSoftNameStringWidth(string text)
         {
-            // Uses text1's own typeface (family, style, weight and stretch) and the control's DPI
-            // scale, so the measurement matches what text1 actually renders on this monitor.
+            // Uses softNameTextBlock's own typeface (family, style, weight and stretch) and the
+            // control's DPI scale, so the measurement matches what softNameTextBlock actually renders
+            // on this monitor.
             FormattedText format = new FormattedText(
                 text,
                 CultureInfo.CurrentCulture,
-                text1.FlowDirection,
-                new Typeface(text1.FontFamily, text1.FontStyle, text1.FontWeight, text1.FontStretch),
-                text1.FontSize,
-                text1.Foreground,
+                softNameTextBlock.FlowDirection,
+                new Typeface(softNameTextBlock.FontFamily, softNameTextBlock.FontStyle, softNameTextBlock.FontWeight, softNameTextBlock.FontStretch),
+                softNameTextBlock.FontSize,
+                softNameTextBlock.Foreground,
                 VisualTreeHelper.GetDpi(this).PixelsPerDip
             );
             return format.Width; // 页面上实际文本宽度

@@ -41,7 +41,7 @@ namespace Calculator.Pages
         /// Set on every sign press from the text's own sign, true when it is negative, so "5"
         /// becomes "-5", then "+5", then "-5".
         /// </summary>
-        private bool isPositive = false; //判断数字是否为正数
+        private bool isNegative = false; //判断数字是否为负数
 
         private void btSymbol_Click(object sender, RoutedEventArgs e)
         {
@@ -52,9 +52,9 @@ namespace Calculator.Pages
             }
             if (tbInput.Text == "")
                 return;
-            isPositive = tbInput.Text.StartsWith("-");
+            isNegative = tbInput.Text.StartsWith("-");
             string str = tbInput.Text; //获取显示屏数字
-            if (isPositive)
+            if (isNegative)
             {
                 if (str.Contains("-"))
                     str = str.Replace("-", "+");

@@ -8,26 +8,26 @@ namespace Torlavex.MelreLor.Models
     /// </summary>
     public class EvritraAdControl
     {
-        AdControl r_adControl = new AdControl();
+        AdControl _adControl = new AdControl();
 
-        public int WinIndex { get => r_adControl.winIndex; set => r_adControl.winIndex = value; }
+        public int WinIndex { get => _adControl.winIndex; set => _adControl.winIndex = value; }
 
-        public string AdId { get => r_adControl.adId; set => r_adControl.adId = value; }
+        public string AdId { get => _adControl.adId; set => _adControl.adId = value; }
 
-        public IntPtr Handle { get => r_adControl.hwnd; set => r_adControl.hwnd = value; }
+        public IntPtr Handle { get => _adControl.hwnd; set => _adControl.hwnd = value; }
 
-        public string PosId { get => r_adControl.posId; set => r_adControl.posId = value; }
+        public string PosId { get => _adControl.posId; set => _adControl.posId = value; }
 
-        public AdsTypes AdType { get => r_adControl.adType; set => r_adControl.adType = value; }
+        public AdsTypes AdType { get => _adControl.adType; set => _adControl.adType = value; }
 
-        public AdsData AdsData { get => r_adControl.adInfo; set => r_adControl.adInfo = value; }
+        public AdsData AdsData { get => _adControl.adInfo; set => _adControl.adInfo = value; }
 
         /// <summary>
         /// Hands back a copy of the struct, so later edits to the copy do not reach this control.
         /// </summary>
         public void GetAdControl(ref AdControl adControl)
         {
-            adControl = r_adControl;
+            adControl = _adControl;
         }
     }
 }

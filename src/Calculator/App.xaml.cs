@@ -84,7 +84,7 @@ namespace Calculator
                 AnalysisManager.Initialize("YOUR_ANALYTICS_APP_ID",
                                            PackageVesion.ToString(3),
                                            PackageChannel,
-                Convert.ToInt64(FirstInstallTime), UPdateTime, false, true);
+                FirstInstallTime, UPdateTime, false, true);
                 #region 自启动
                 // Both branches pass on the state that IsAutoStartup reports, so the current
                 // autostart choice is written again on every launch.
@@ -186,7 +186,7 @@ namespace Calculator
                 {
                     new KeyValuePair<string, object>("message", sb.ToString()),
                 });
-                Exception ex = new Exception();
+                Exception ex;
                 // The runtime can raise non-Exception objects, so those are wrapped in an
                 // Exception with their text as the message, and a null object gives an Exception
                 // with a null message.
@@ -274,10 +274,10 @@ namespace Calculator
             contextMenu.Items.Add(new MenuItem()
             {
                 Header = "退出",
-                Command = new RelayCommand(new Action(delegate
+                Command = new RelayCommand(delegate
                 {
                     Application.Current.Shutdown();
-                }))
+                })
             });
 
             var myNotifyIcon = new TaskbarIcon();

@@ -95,7 +95,7 @@ namespace Calculator.Ads
             });
         }
 
-        private static readonly object s_r_lock = new object();
+        private static readonly object s_lock = new object();
 
         /// <summary>
         /// Downloads the block/allow list once and caches it in Config. On any failure it returns
@@ -115,7 +115,7 @@ namespace Calculator.Ads
 
             // Checked again inside the lock so that concurrent first callers download the list
             // only once.
-            lock (s_r_lock)
+            lock (s_lock)
             {
                 if (Config != null)
                 {
@@ -330,7 +330,7 @@ namespace Calculator.Ads
         {
             var data = new EvritraAdsData(callback.adInfo, callback.posId, callback.index);
             SendAdEvent(data, eventName);
-            InvokeEvent(data, "Ad" + eventName);
+            InvokeEvent(data, AdEventName + eventName);
         }
 
         private static void InvokeEvent(EvritraAdsData data, string eventName)

@@ -493,7 +493,7 @@ namespace Calculator.Pages
             {
                 
                 tbResult.Text = content;
-                arrayList.Add((string)button.Content);
+                arrayList.Add(content);
                 tbInput.Text = "";
                 return;
             }
